@@ -1,0 +1,65 @@
+using System;
+using System.ComponentModel;
+using System.Net;
+using System.Windows;
+
+namespace SolsaVik.Libs
+{
+    class Downloader2
+    {
+        private WebClient client;
+        private string FileUrl;
+        public DateTime WstartTime { get; private set; }
+
+        public Downloader2(string _fileUrl)
+        {
+            FileUrl = _fileUrl;
+        }
+        public void Start()
+        {
+            DownloadFile(FileUrl, UrlToFileName(FileUrl));
+        }
+        private string UrlToFileName(string _url) => _url.Substring(_url.LastIndexOf('/') + 1);
+        private void DownloadFile(string urlAddress, string destination)
+        {
+            WstartTime = DateTime.Now;
+            using (client = new WebClient())
+            {
+                // Asynchr
+                client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
+                client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
+
+                Uri URI = new Uri(urlAddress);
+
+                Statics.mainWindow._LauncherUpdate.BtnLUpdate.Content = "UPDATING";
+                Statics.mainWindow._LauncherUpdate.BtnLUpdate.IsEnabled = false;
+                try
+                {
+                    client.DownloadFileAsync(URI, destination);
+                }
+                catch (Exception ex) { MessageBox.Show(ex.Message); }
+            }
+        }
+        // Contains progress changed data
+        private void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
+        {
+            if ((DateTime.Now - WstartTime).TotalMilliseconds >= 100)
+            {
+                WstartTime = DateTime.Now;
+                Statics.mainWindow._LauncherUpdate.BtnLUpdate.Content = $"UPDATING {e.ProgressPercentage}%";
+            }
+        }
+        // Raised when the file was finish downloading
+        private void Completed(object sender, AsyncCompletedEventArgs e)
+        {
+            if (e.Cancelled)
+            {
+                Statics.mainWindow._LauncherUpdate.BtnLUpdate.Content = "CANCELLED";
+            }
+            else
+            {
+                Statics.mainWindow._LauncherUpdate.StartExitDelay();
+            }
+        }
+    }
+}
