@@ -237,7 +237,7 @@ namespace SolsaVik
         {
             //Open up the Game Client
             HttpClient httpClient = new HttpClient();
-            Task<string> getStringTask = httpClient.GetStringAsync("http://dl.game-updates.example/launcher/GetMagicKey64");
+            Task<string> getStringTask = httpClient.GetStringAsync(Properties.Settings.Default.ApiUrl + "GetMagicKey64");
             string magickey = getStringTask.Result.Trim();
             if (!IsSingleArgument(magickey))
             {

@@ -1,5 +1,4 @@
 using SolsaVik.Libs;
-using SolsaVik.Libs.Newton;
 using System;
 using System.Threading.Tasks;
 using System.Windows;
