@@ -1,5 +1,7 @@
+using SolsaVik.Controls;
 using SolsaVik.Libs;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -269,12 +271,26 @@ namespace SolsaVik
             return true;
         }
 
-        private void News_Loaded(object sender, RoutedEventArgs e)
+        private async void News_Loaded(object sender, RoutedEventArgs e)
         {
+            //Add one article per news item; nothing when the server can't be reached
+            string json = await ApiHandler.GETNewsJSONAsync();
+            List<Newton.ArticlesList> articles = json == null ? null : Newton.ArticlesList.FromJson(json);
+            if (articles == null) return;
+
+            foreach (Newton.ArticlesList article in articles)
+                _News.SPArticles.Children.Add(new Article(article.Title, article.Url));
         }
 
-        private void Slider_Loaded(object sender, RoutedEventArgs e)
+        private async void Slider_Loaded(object sender, RoutedEventArgs e)
         {
+            //Add one slide per image; nothing when the server can't be reached
+            string json = await ApiHandler.GETSlidesJSONAsync();
+            List<Newton.SlidesList> slides = json == null ? null : Newton.SlidesList.FromJson(json);
+            if (slides == null) return;
+
+            foreach (Newton.SlidesList slide in slides)
+                _Slider.SPSlides.Children.Add(new SlideImage(slide.Url));
         }
 
         private void _ServerStatus_Loaded(object sender, RoutedEventArgs e)

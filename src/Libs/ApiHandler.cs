@@ -73,5 +73,9 @@ namespace SolsaVik.Libs
         public static Task<string> GETServerStatusJSONAsync() => GetStringAsync("GetServerStatus");
 
         public static Task<string> GETGameFilesJSONAsync() => GetStringAsync("GetGameFiles");
+
+        public static Task<string> GETNewsJSONAsync() => GetStringAsync("GetNews");
+
+        public static Task<string> GETSlidesJSONAsync() => GetStringAsync("GetSlides");
     }
 }
