@@ -50,7 +50,28 @@ namespace SolsaVik.Tests
         }
 
         [Fact]
-        public async Task GivesNoUpdateAndNoStatusWhenTheServerCantBeReached()
+        public async Task LogsInOnlyWithTheAccountsPassword()
+        {
+            using (new TestServer("Login", request =>
+            {
+                string form = new StreamReader(request.InputStream).ReadToEnd();
+                return form == "username=tester&password=s%26cret"
+                    ? "{\"authenticated\":true,\"acessToken\":\"abc\",\"account\":{\"username\":\"tester\"}}"
+                    : "{\"authenticated\":false,\"message\":\"Wrong name or password\"}";
+            }))
+            {
+                Newton.LoginResponse accepted = await ApiHandler.LoginAsync("tester", "s&cret");
+                Newton.LoginResponse refused = await ApiHandler.LoginAsync("tester", "wrong");
+
+                Assert.True(accepted.Authenticated);
+                Assert.Equal("tester", accepted.Account.Username);
+                Assert.False(refused.Authenticated);
+                Assert.Equal("Wrong name or password", refused.Message);
+            }
+        }
+
+        [Fact]
+        public async Task GivesNoUpdateNoStatusAndNoLoginWhenTheServerCantBeReached()
         {
             Settings.Default["ApiUrl"] = TestServer.FreeUrl() + "launcher/";
             Settings.Default["UpdaterExePath"] = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".exe");
@@ -58,6 +79,7 @@ namespace SolsaVik.Tests
             Assert.False(await ApiHandler.CompareUpdaterVersionAsync());
             Assert.False(await ApiHandler.CompareLauncherVersionAsync());
             Assert.Null(await ApiHandler.GETServerStatusJSONAsync());
+            Assert.Null(await ApiHandler.LoginAsync("tester", "secret"));
         }
     }
 }

@@ -1,3 +1,4 @@
+using SolsaVik.Libs;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,9 +12,22 @@ namespace SolsaVik.Controls
     {
         public UserTab() => InitializeComponent();
 
-        private void BtnLogin_Click(object sender, RoutedEventArgs e)
+        private async void BtnLogin_Click(object sender, RoutedEventArgs e)
         {
-
+            Newton.LoginResponse response = await ApiHandler.LoginAsync(_UserBox.USERNAME.Text, _PassBox.PASSWORD.Password);
+            if (response == null)
+            {
+                MessageBox.Show("Failed to connect to the login server");
+            }
+            else if (response.Authenticated)
+            {
+                Statics.LoginId = response.Account.Username;
+                LogIn(Statics.LoginId);
+            }
+            else
+            {
+                MessageBox.Show(response.Message);
+            }
         }
 
         public void LogIn(string username)
@@ -27,6 +41,7 @@ namespace SolsaVik.Controls
         }
         public void LogOut()
         {
+            Statics.LoginId = string.Empty;
             this._Username.Text = "";
             SPLoggedIn.Visibility = Visibility.Hidden;
             SPNotLoggedIn.Visibility = Visibility.Visible;

@@ -1,5 +1,6 @@
 using SolsaVik.Properties;
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Net.Http;
@@ -77,5 +78,27 @@ namespace SolsaVik.Libs
         public static Task<string> GETNewsJSONAsync() => GetStringAsync("GetNews");
 
         public static Task<string> GETSlidesJSONAsync() => GetStringAsync("GetSlides");
+
+        /// <summary>
+        /// Posts the name and password as form fields. Returns null when the server can't be
+        /// reached or its answer is not a login response.
+        /// </summary>
+        public static async Task<Newton.LoginResponse> LoginAsync(string username, string password)
+        {
+            FormUrlEncodedContent form = new FormUrlEncodedContent(new Dictionary<string, string>
+            {
+                { "username", username },
+                { "password", password }
+            });
+            try
+            {
+                HttpResponseMessage response = await client.PostAsync(Settings.Default.ApiUrl + "Login", form);
+                return Newton.LoginResponse.FromJson(await response.Content.ReadAsStringAsync());
+            }
+            catch
+            {
+                return null;
+            }
+        }
     }
 }
