@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -27,6 +28,9 @@ namespace SolsaVik.Tests
 
                 Assert.Equal(new[] { "data/size.txt", "hash.txt", "data/missing.txt" }, outdated.Select(file => file.Name));
             }
+
+            // With the server gone the check throws, so that CheckForGameUpdates retries.
+            await Assert.ThrowsAsync<InvalidOperationException>(() => Downloader.GetOutdatedFilesAsync(folder));
         }
     }
 }

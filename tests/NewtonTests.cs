@@ -11,6 +11,9 @@ namespace SolsaVik.Tests
         [Fact]
         public void ParsesTheServerKeysAsTheJobsNeedThem()
         {
+            // A zone with an offset, so that a date read as local time would not pass for UTC.
+            Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
+            TimeZoneInfo.ClearCachedData();
             Newton.LoginResponse login = Newton.LoginResponse.FromJson(
                 "{\"authenticated\":true,\"created\":\"2020-01-02T03:04:05\",\"acessToken\":\"abc\",\"account\":{\"username\":\"tester\"}}");
 

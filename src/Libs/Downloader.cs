@@ -20,7 +20,7 @@ namespace SolsaVik.Libs
         private readonly string gameFolder = Directory.GetCurrentDirectory();
         private List<Newton.GameFilesList> downloadList = new List<Newton.GameFilesList>();
         private int fileIndex = 0;
-        public DateTime WstartTime { get; private set; }
+        private DateTime startTime;
 
         public Downloader(Launcher _launcher)
         {
@@ -86,7 +86,7 @@ namespace SolsaVik.Libs
             launcher._DownloadStatus.FileName.Text = file.Name;
             Logger.Log(String.Format("Downloading {0}", file.Name));
 
-            WstartTime = DateTime.Now;
+            startTime = DateTime.Now;
             WebClient client = new WebClient();
             client.DownloadFileCompleted += new AsyncCompletedEventHandler(Completed);
             client.DownloadProgressChanged += new DownloadProgressChangedEventHandler(ProgressChanged);
@@ -96,7 +96,7 @@ namespace SolsaVik.Libs
         private void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
             DownloadStatus status = launcher._DownloadStatus;
-            double seconds = Math.Max((DateTime.Now - WstartTime).TotalSeconds, 0.001);
+            double seconds = Math.Max((DateTime.Now - startTime).TotalSeconds, 0.001);
             status.FilePercent.Text = e.ProgressPercentage + "%";
             status.FileDownloadedSize.Text = SizeToString(e.BytesReceived);
             status.FileTotalSize.Text = "/ " + SizeToString(e.TotalBytesToReceive);
