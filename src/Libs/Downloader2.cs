@@ -56,6 +56,12 @@ namespace SolsaVik.Libs
             {
                 Statics.mainWindow._LauncherUpdate.BtnLUpdate.Content = "CANCELLED";
             }
+            else if (e.Error != null)
+            {
+                Logger.Log(String.Format("Error: {0}", e.Error));
+                Statics.mainWindow._LauncherUpdate.BtnLUpdate.Content = "FAILED";
+                Statics.mainWindow._LauncherUpdate.BtnLUpdate.IsEnabled = true;
+            }
             else
             {
                 Statics.mainWindow._LauncherUpdate.StartExitDelay();

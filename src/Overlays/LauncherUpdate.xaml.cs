@@ -27,6 +27,11 @@ namespace SolsaVik.Overlays
                 case 1:
                     //Get Download URL
                     string updaterDown = await ApiHandler.GetUpdaterDownloadUrl();
+                    if (updaterDown == null)
+                    {
+                        MessageBox.Show("The updater download address is not valid");
+                        break;
+                    }
                     Downloader2 updaterDownload = new Downloader2(updaterDown);
                     
                     //Start the updater file download
