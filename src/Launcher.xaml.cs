@@ -89,24 +89,33 @@ namespace SolsaVik
             var result = MessageBox.Show("Do you want to delete all patch and cache files?", "Delete all game data?", MessageBoxButton.YesNo);
 
             //Check download paths
-            string dirPath = "c:\\users\\" + Environment.UserName + "\\appdata\\LocalLow\\ArchBears";
-            string baseDirPath = "c:\\users\\" + Environment.UserName + "\\appdata\\LocalLow\\Unity\\ArchBears_BlackSurvival";
+            string dirPath = "%USERPROFILE%\\appdata\\LocalLow\\ArchBears";
+            string baseDirPath = "%USERPROFILE%\\appdata\\LocalLow\\Unity\\ArchBears_BlackSurvival";
             dirPath = System.Environment.ExpandEnvironmentVariables(dirPath);
             baseDirPath = System.Environment.ExpandEnvironmentVariables(baseDirPath);
 
             if (result == MessageBoxResult.Yes)
             {
 
-                //Delete The DownloadPath
-                if (Directory.Exists(dirPath))
+                try
                 {
-                    Directory.Delete(dirPath, true);
-                }
+                    //Delete The DownloadPath
+                    if (Directory.Exists(dirPath))
+                    {
+                        Directory.Delete(dirPath, true);
+                    }
 
-                //Delete the BaseDownloadPath (Game Cache)
-                if (Directory.Exists(baseDirPath))
+                    //Delete the BaseDownloadPath (Game Cache)
+                    if (Directory.Exists(baseDirPath))
+                    {
+                        Directory.Delete(baseDirPath, true);
+                    }
+                }
+                catch (Exception error)
                 {
-                    Directory.Delete(baseDirPath, true);
+                    Logger.Log(String.Format("Error: {0}", error));
+                    MessageBox.Show("Some game data could not be deleted: " + error.Message, "Files not deleted");
+                    return;
                 }
 
                 MessageBox.Show("Downloaded Game Data was deleted", "Files deleted");
@@ -177,6 +186,7 @@ namespace SolsaVik
                 //Clean up leftover UI
                 _DownloadStatus.SPDownloadProgress.Visibility = Visibility.Hidden;
                 _DownloadStatus.progressBar.Value = 0;
+                retryCount = 0;
 
             }
             catch (Exception error)
@@ -205,6 +215,7 @@ namespace SolsaVik
             {
                 Downloader downloader = new Downloader(this);
                 await downloader.CreateDownloadList();
+                retryCount = 0;
                 downloader.DownloadUpdates();
             }
             catch (Exception error)
@@ -235,12 +246,27 @@ namespace SolsaVik
             CheckForGameUpdates();
         }
 
-        private void BtnPlay_Click(object sender, RoutedEventArgs e)
+        private async void BtnPlay_Click(object sender, RoutedEventArgs e)
         {
             //Open up the Game Client
             HttpClient httpClient = new HttpClient();
             Task<string> getStringTask = httpClient.GetStringAsync(Properties.Settings.Default.ApiUrl + "GetMagicKey64");
-            string magickey = getStringTask.Result.Trim();
+            string magickey;
+            BtnPlay.IsEnabled = false;
+            try
+            {
+                magickey = (await getStringTask).Trim();
+            }
+            catch (Exception error)
+            {
+                Logger.Log(String.Format("Error: {0}", error));
+                MessageBox.Show("Failed to get an access key from the update server");
+                return;
+            }
+            finally
+            {
+                BtnPlay.IsEnabled = true;
+            }
             if (!IsSingleArgument(magickey))
             {
                 Logger.Log("Received an access key that is not a single argument");
