@@ -69,6 +69,7 @@ namespace SolsaVik.Libs
         }
         public static void MoveInFromLeftAndFadeIn(FrameworkElement element, int millisecondsFade, int millisecondsMove)
         {
+            element.Visibility = Visibility.Visible;
             DoubleAnimation FadeInAnimation = new DoubleAnimation
             {
                 Duration = TimeSpan.FromMilliseconds(millisecondsFade),
@@ -92,6 +93,7 @@ namespace SolsaVik.Libs
         }
         public static void MoveInFromTopAndFadeIn(FrameworkElement element, int millisecondsFade, int millisecondsMove)
         {
+            element.Visibility = Visibility.Visible;
             DoubleAnimation FadeInAnimation = new DoubleAnimation
             {
                 Duration = TimeSpan.FromMilliseconds(millisecondsFade),
@@ -115,6 +117,7 @@ namespace SolsaVik.Libs
         }
         public static void MoveInFromBotAndFadeIn(FrameworkElement element, int millisecondsFade, int millisecondsMove)
         {
+            element.Visibility = Visibility.Visible;
             DoubleAnimation FadeInAnimation = new DoubleAnimation
             {
                 Duration = TimeSpan.FromMilliseconds(millisecondsFade),
