@@ -32,7 +32,7 @@ namespace SolsaVik.Overlays
                         MessageBox.Show("The updater download address is not valid");
                         break;
                     }
-                    Downloader2 updaterDownload = new Downloader2(updaterDown);
+                    UpdaterDownloader updaterDownload = new UpdaterDownloader(updaterDown);
                     
                     //Start the updater file download
                     updaterDownload.Start();

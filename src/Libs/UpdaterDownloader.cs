@@ -5,13 +5,13 @@ using System.Windows;
 
 namespace SolsaVik.Libs
 {
-    class Downloader2
+    class UpdaterDownloader
     {
         private WebClient client;
         private string FileUrl;
         public DateTime WstartTime { get; private set; }
 
-        public Downloader2(string _fileUrl)
+        public UpdaterDownloader(string _fileUrl)
         {
             FileUrl = _fileUrl;
         }
