@@ -9,7 +9,7 @@ namespace SolsaVik.Libs
     {
         private WebClient client;
         private string FileUrl;
-        public DateTime WstartTime { get; private set; }
+        public DateTime LastProgressTime { get; private set; }
 
         public UpdaterDownloader(string _fileUrl)
         {
@@ -22,7 +22,7 @@ namespace SolsaVik.Libs
         private string UrlToFileName(string _url) => _url.Substring(_url.LastIndexOf('/') + 1);
         private void DownloadFile(string urlAddress, string destination)
         {
-            WstartTime = DateTime.Now;
+            LastProgressTime = DateTime.Now;
             using (client = new WebClient())
             {
                 // Asynchr
@@ -43,9 +43,9 @@ namespace SolsaVik.Libs
         // Contains progress changed data
         private void ProgressChanged(object sender, DownloadProgressChangedEventArgs e)
         {
-            if ((DateTime.Now - WstartTime).TotalMilliseconds >= 100)
+            if ((DateTime.Now - LastProgressTime).TotalMilliseconds >= 100)
             {
-                WstartTime = DateTime.Now;
+                LastProgressTime = DateTime.Now;
                 Statics.mainWindow._LauncherUpdate.BtnLUpdate.Content = $"UPDATING {e.ProgressPercentage}%";
             }
         }
