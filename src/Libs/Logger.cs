@@ -5,7 +5,7 @@ namespace SolsaVik.Libs
 {
     public static class Logger
     {
-        private static readonly object DebugWriter = new object();
+        private static readonly object WriterLock = new object();
         /// <summary>
         /// The file is created when the class is first used and is overwritten on every run.
         /// AutoFlush writes each line at once.
@@ -16,7 +16,7 @@ namespace SolsaVik.Libs
             Console.WriteLine("[" + DateTime.UtcNow.ToString("HH:mm:ss.ffff") + "] " + msg);
             // The lock keeps lines from concurrent callers from interleaving. The UTC timestamp is
             // taken separately for the file, so it can differ slightly from the console one.
-            lock (DebugWriter)
+            lock (WriterLock)
             {
                 lwriter.WriteLine("[" + DateTime.UtcNow.ToString("HH:mm:ss.ffff") + "] " + msg);
             }
