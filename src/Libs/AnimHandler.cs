@@ -10,17 +10,17 @@ namespace SolsaVik.Libs
     {
         public static async void FadeOut(FrameworkElement element, int millisecondsDuration)
         {
-            DoubleAnimation FadeInAnimation = new DoubleAnimation
+            DoubleAnimation FadeOutAnimation = new DoubleAnimation
             {
                 Duration = TimeSpan.FromMilliseconds(millisecondsDuration),
                 From = 1,
                 To = 0
             };
-            Storyboard.SetTarget(FadeInAnimation, element);
+            Storyboard.SetTarget(FadeOutAnimation, element);
             Storyboard.SetTargetProperty(
-                FadeInAnimation, new PropertyPath(FrameworkElement.OpacityProperty));
+                FadeOutAnimation, new PropertyPath(FrameworkElement.OpacityProperty));
             Storyboard storyboard = new Storyboard();
-            storyboard.Children.Add(FadeInAnimation);
+            storyboard.Children.Add(FadeOutAnimation);
             storyboard.Begin();
             await Task.Delay(millisecondsDuration);
             element.Visibility = Visibility.Hidden;
@@ -108,12 +108,12 @@ namespace SolsaVik.Libs
 
             TranslateTransform transform = new TranslateTransform();
             element.RenderTransform = transform;
-            DoubleAnimation xanimation = new DoubleAnimation
+            DoubleAnimation yanimation = new DoubleAnimation
             {
                 Duration = TimeSpan.FromMilliseconds(millisecondsMove),
                 From = -50
             };
-            transform.BeginAnimation(TranslateTransform.YProperty, xanimation);
+            transform.BeginAnimation(TranslateTransform.YProperty, yanimation);
         }
         public static void MoveInFromBotAndFadeIn(FrameworkElement element, int millisecondsFade, int millisecondsMove)
         {
@@ -132,12 +132,12 @@ namespace SolsaVik.Libs
 
             TranslateTransform transform = new TranslateTransform();
             element.RenderTransform = transform;
-            DoubleAnimation xanimation = new DoubleAnimation
+            DoubleAnimation yanimation = new DoubleAnimation
             {
                 Duration = TimeSpan.FromMilliseconds(millisecondsMove),
                 From = 50
             };
-            transform.BeginAnimation(TranslateTransform.YProperty, xanimation);
+            transform.BeginAnimation(TranslateTransform.YProperty, yanimation);
         }
     }
 }
