@@ -18,8 +18,7 @@ namespace SolsaVik
         private int retryCount = 0;
         public Launcher()
         {
-            string folderPath = ".\\logs";
-            DirectoryInfo dirInfo = Directory.CreateDirectory(folderPath);
+            Directory.CreateDirectory(".\\logs");
             retryCount = 0;
             InitializeComponent();
             _WindowTitle.Text = String.Format("{0} Version {1}", _WindowTitle.Text, Assembly.GetExecutingAssembly().GetName().Version);

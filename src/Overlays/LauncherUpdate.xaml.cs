@@ -51,7 +51,7 @@ namespace SolsaVik.Overlays
                             MessageBox.Show("The launcher download address is not valid");
                             break;
                         }
-                        Process p = Process.Start(Settings.Default.UpdaterExePath, "\"" + launcherDown + "\"");
+                        Process.Start(Settings.Default.UpdaterExePath, "\"" + launcherDown + "\"");
                         Application.Current.Shutdown();
                     }
                     catch (Exception ex)
