@@ -102,9 +102,6 @@ namespace SolsaVik.Controls
             catch
             {
             }
-            finally
-            {
-            }
         }
     }
 }
