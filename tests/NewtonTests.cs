@@ -9,7 +9,7 @@ namespace SolsaVik.Tests
     public class NewtonTests
     {
         [Fact]
-        public void ParsesTheServerKeysAsTheJobsNeedThem()
+        public void ParsesTheLoginKeysAndReadsDatesWithoutOffsetAsUtc()
         {
             // A zone with an offset, so that a date read as local time would not pass for UTC.
             Environment.SetEnvironmentVariable("TZ", "Asia/Tokyo");
